@@ -1,11 +1,11 @@
 using Microsoft.Extensions.Http;
-using InsERT.WebServices.Client.Telemetry.Desktop;
+using ZenleZa.WebServices.Client.Telemetry.Desktop;
 using System;
 using System.Collections.Generic;
 using Framework;
 using System.Runtime.InteropServices;
 using GEO_GenerowanieEvents;
-using InsERT.WebServices.Client.Telemetry;
+using ZenleZa.WebServices.Client.Telemetry;
 
 namespace BrTelemetryConnector
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Net.Http;
-using InsERT.WebServices.Client.Telemetry.Desktop;
+using ZenleZa.WebServices.Client.Telemetry.Desktop;
 using System.Reflection;
-using InsERT.WebServices.Client.Telemetry;
+using ZenleZa.WebServices.Client.Telemetry;
 
 namespace BrTelemetryConnector
 {

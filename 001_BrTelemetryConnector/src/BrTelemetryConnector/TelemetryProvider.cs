@@ -1,11 +1,12 @@
 using Framework;
-using InsERT.WebServices.Client.Telemetry.Desktop;
+using ZenleZa.WebServices.Client.Telemetry.Desktop;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
 using System.Runtime.InteropServices;
-using ITelemetryClient = InsERT.WebServices.Client.Telemetry.ITelemetryClient;
+using GEO_GenerowanieEvents;
+using ITelemetryClient = ZenleZa.WebServices.Client.Telemetry.ITelemetryClient;
 
 namespace BrTelemetryConnector
 {

@@ -1,5 +1,5 @@
 using System;
-using InsERT.WebServices.Client.Telemetry;
+using ZenleZa.WebServices.Client.Telemetry;
 
 namespace BrTelemetryConnector
 {
@@ -11,6 +11,6 @@ namespace BrTelemetryConnector
         /// <summary>
         /// Every new record starts as Infrastructure unless the caller sets Type.
         /// </summary>
-        public TelemetryRecordType Type { get; set; } = TelemetryRecordType.Infrastructure;
+        public RecordType Type { get; set; } = RecordType.Infrastructure;
     }
 }

@@ -39,6 +39,7 @@ namespace TelemetryConnector
 		/// </summary>
 		private object telemetryClientLock;
 		private TelemetryManager telemetryManager;
+		private IFramEndpointsEx endpoints;
 
 		private COMObject<Framework.IFramLogger> logger;
 
