@@ -160,7 +160,8 @@ namespace ZenleZa.WebServices.Client.Telemetry.Desktop
         /// </summary>
         public static void SendError(string version, string sourceKey, string stackTrace, string message)
         {
-            Console.Error.WriteLine($"{DateTime.Now:s} {sourceKey} {version}: {message} {stackTrace}".TrimEnd());
+            var report = $"{DateTime.Now:s} {sourceKey} {version}: {message} {stackTrace}".TrimEnd();
+            Console.Error.WriteLine(report.Replace("\r", "").Replace('\n', ' '));
         }
     }
 }
