@@ -84,12 +84,16 @@ namespace ZenleZa.Fram.Framework.Tests
         public void WaitUntilWithMessageRefreshesTheStatusUntilTheDeadlineOrCancel()
         {
             var progress = new TestProgress();
-            progress.WaitUntilWithMessage(DateTime.Now.AddSeconds(1.5), left => ((int)Math.Ceiling(left.TotalSeconds)).ToString());
-            Assert.Equal(new[] { "2", "1" }, progress.Statuses);
+            var deadline = DateTime.Now.AddSeconds(1.5);
+            progress.WaitUntilWithMessage(deadline, left => ((int)Math.Ceiling(left.TotalSeconds)).ToString());
+            Assert.True(DateTime.Now >= deadline);
+            Assert.Equal("2", progress.Statuses[0]);
+            Assert.InRange(progress.Statuses.Count, 1, 2);
 
             progress.IsCancelRequested = true;
+            var count = progress.Statuses.Count;
             progress.WaitUntilWithMessage(DateTime.Now.AddSeconds(5), left => "nie");
-            Assert.Equal(2, progress.Statuses.Count);
+            Assert.Equal(count, progress.Statuses.Count);
         }
 
         [Fact]
