@@ -31,7 +31,7 @@ namespace ZenleZa.Fram.Framework.Tests
 
     public class TestProgressSource : IFramTaskProgressSource
     {
-        public readonly TestProgress Inner = new TestProgress();
+        public TestProgress Inner = new TestProgress();
         public IFramTaskProgress Progress => Inner;
     }
 }

@@ -59,6 +59,9 @@ namespace ZenleZa.Fram.Framework.Tests
             Assert.Null(result);
             Assert.Equal(unchecked((int)0x80070002), source.Inner.ErrorCode);
             Assert.Equal(new Win32Exception(2).Message, source.Inner.Error);
+
+            source.Inner = null;
+            Assert.Throws<FileNotFoundException>(() => new ExceptionGuard(null, "Plik", null).ExecuteAndLogException(() => throw new FileNotFoundException("brak"), source));
             Assert.Equal("", FramErrors.FormatMessage(unchecked((int)0x80131500)));
         }
 

@@ -97,7 +97,7 @@ namespace ZenleZa.Fram.Framework.Tests
         public void ExtensionsFormatDatesStringsAndCollections()
         {
             var date = new DateTime(2023, 2, 22, 13, 45, 30, DateTimeKind.Local).AddTicks(7545 * 1000);
-            Assert.Equal(new DateTime(2023, 2, 22, 13, 45, 30, DateTimeKind.Local).AddTicks(5000), date.WithoutMiliseconds());
+            Assert.Equal(new DateTime(2023, 2, 22, 13, 45, 30, DateTimeKind.Local), date.WithoutMiliseconds());
             Assert.Equal("2023-02-22 13:45:30.754", date.GetTimestampOriginal());
             Assert.Equal(date.WithoutMiliseconds(), date.GetTimestampLocal());
 

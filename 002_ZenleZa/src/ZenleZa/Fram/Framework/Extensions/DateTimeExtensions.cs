@@ -11,9 +11,9 @@ namespace ZenleZa.Fram.Framework.Extensions
         /// </summary>
         public static DateTime WithoutMiliseconds(this DateTime date)
         {
-            // Subtracts only whole milliseconds, so ticks below a millisecond remain.
-            // 13:45:30.7545 becomes 13:45:30.0005. Kind is kept.
-            return date.Subtract(TimeSpan.FromMilliseconds(date.Millisecond));
+            // Subtracts every tick below a whole second, so 13:45:30.7545 becomes 13:45:30.
+            // Kind is kept.
+            return date.Subtract(TimeSpan.FromTicks(date.Ticks % TimeSpan.TicksPerSecond));
         }
 
         /// <summary>

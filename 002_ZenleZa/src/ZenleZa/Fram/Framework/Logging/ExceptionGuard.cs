@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.ExceptionServices;
 using Framework;
 using ZenleZa.Fram.Framework.COM;
 using ZenleZa.Fram.Framework.Extensions;
@@ -72,7 +73,7 @@ namespace ZenleZa.Fram.Framework.Logging
                 
                 if (rethrowException)
                 {
-                    throw exception;
+                    ExceptionDispatchInfo.Capture(exception).Throw();
                 }
             }
         }
@@ -94,7 +95,7 @@ namespace ZenleZa.Fram.Framework.Logging
                 var exception = PrepareException(e, progressHolder);
                 if (rethrowException)
                 {
-                    throw exception;
+                    ExceptionDispatchInfo.Capture(exception).Throw();
                 }
             }
 
@@ -133,9 +134,13 @@ namespace ZenleZa.Fram.Framework.Logging
                     SetExceptionDetails(progress, e);
                     break;
                 case IFramTaskProgressSource source:
+                    // A null Progress has nothing to receive the details.
                     using (var progressObject = new COMObject<IFramTaskProgress>(source.Progress))
                     {
-                        SetExceptionDetails(progressObject.Object, e);
+                        if (progressObject.Object != null)
+                        {
+                            SetExceptionDetails(progressObject.Object, e);
+                        }
                     }
                     break;
                 // With no progress holder, a message containing "HRESULT" or "Klasa
