@@ -193,11 +193,13 @@ namespace BrTelemetryConnector.Tests
 
             // The runtime here binds such a request by itself, so the handler Install attached is
             // called as the runtime would call it.
-            var handler = ((Delegate)typeof(AppDomain).GetField("AssemblyResolve", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain))
+            Delegate Handler() => ((Delegate)typeof(AppDomain).GetField("AssemblyResolve", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain))
                 .GetInvocationList().Single(d => d.Method.DeclaringType == typeof(JsonAssemblyResolver));
             const string name = "Newtonsoft.Json, Version={0}.0.0.0, Culture=neutral, PublicKeyToken=30ad4fe6b2a6aeed";
-            Assert.Null(handler.DynamicInvoke(null, new ResolveEventArgs(string.Format(name, 7))));
-            Assert.Equal(typeof(Newtonsoft.Json.JsonConvert).Assembly, handler.DynamicInvoke(null, new ResolveEventArgs(string.Format(name, 6))));
+            Assert.Null(Handler().DynamicInvoke(null, new ResolveEventArgs(string.Format(name, 7))));
+            Assert.Equal(typeof(Newtonsoft.Json.JsonConvert).Assembly, Handler().DynamicInvoke(null, new ResolveEventArgs(string.Format(name, 6))));
+            // A second assembly built against version 6 is redirected as well.
+            Assert.Equal(typeof(Newtonsoft.Json.JsonConvert).Assembly, Handler().DynamicInvoke(null, new ResolveEventArgs(string.Format(name, 6))));
         }
     }
 }

@@ -51,13 +51,13 @@ namespace BrTelemetryConnector
         public int SendBICRecord(ref STelemetryRecordData stelemetryData)
         {
             // Unlike the other sends this one has no try/catch, so a missing instance or a null
-            // array throws to the host; its result is not checked and the method always returns 0.
+            // array throws to the host; a send the client reports as failed returns -1.
             var sendNoThrow = TelemetryProvider.GetInstance().TelemetryClient.SendBic(stelemetryData.strRecordName,
                                                                  ConversionData(stelemetryData.arrProperties),
                                                                  stelemetryData.strModule,
                                                                  stelemetryData.strArea);
 
-            return 0;
+            return sendNoThrow ? 0 : -1;
         }
 
         /// <summary>

@@ -38,6 +38,7 @@ namespace TelemetryConnector
 		/// on a worker thread.
 		/// </summary>
 		private object telemetryClientLock;
+		private Task collectDataOnStartTask = Task.CompletedTask;
 		private TelemetryManager telemetryManager;
 		private IFramEndpointsEx endpoints;
 
@@ -101,7 +102,7 @@ namespace TelemetryConnector
 			{
 				// Runs on a worker thread and returns at once; exceptions from the work stay on
 				// the task and never reach the COM caller.
-				var t = Task.Factory.StartNew(() =>
+				collectDataOnStartTask = Task.Factory.StartNew(() =>
 				{
 					RunCollectDataOnStartOperations();
 				});
@@ -119,6 +120,8 @@ namespace TelemetryConnector
 
 			try
 			{
+				// Waits for a start that has not yet taken the lock, without its exceptions.
+				Task.WaitAny(collectDataOnStartTask);
 				lock (telemetryClientLock)
 				{
 					// Holding the same lock as the start work, so closing waits for a start that

@@ -28,8 +28,8 @@ namespace ZenleZa.Mox.Telemetry
 
 			if (assemblyName.Name == "Newtonsoft.Json" && assemblyName.Version.Major == 6)
 			{
-				// Detached before loading, so a failure inside the Load call below cannot re-enter
-				// this handler and loop.
+				// Detached while loading, so a failure inside the Load call below cannot re-enter
+				// this handler and loop; attached again afterwards for the next request.
 				AppDomain.CurrentDomain.AssemblyResolve -= Resolve;
 
 				assemblyName = new System.Reflection.AssemblyName(e.Name);
@@ -43,6 +43,8 @@ namespace ZenleZa.Mox.Telemetry
 				{
 					assembly = AppDomain.CurrentDomain.Load(assemblyName);
 				}
+
+				AppDomain.CurrentDomain.AssemblyResolve += Resolve;
 			}
 
 			return assembly;
