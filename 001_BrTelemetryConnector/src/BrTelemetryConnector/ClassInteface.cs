@@ -25,7 +25,7 @@ namespace BrTelemetryConnector
         /// </summary>
         private Framework.TelemetryLevel ConversionTelemetryLevel(Framework.TelemetryLevel telemetryLevelUserConsent)
         {
-            if (telemetryLevelUserConsent == 0)
+            if (telemetryLevelUserConsent == Framework.TelemetryLevel.teleLicence)
                 return Framework.TelemetryLevel.teleLicence;
             if (telemetryLevelUserConsent == Framework.TelemetryLevel.teleAnonymousTelemetry)
                 return Framework.TelemetryLevel.teleAnonymousTelemetry;
@@ -66,14 +66,14 @@ namespace BrTelemetryConnector
         /// </summary>
         private IReadOnlyDictionary<string, object> ConversionData(STelemetryProperty[] arrProperties)
         {
-            var list = new Dictionary<string, object>();
+            var properties = new Dictionary<string, object>();
 
             for (var i = 0; i < arrProperties.GetLength(0); i++)
             {
-                list.Add(arrProperties[i].strName,
-                         arrProperties[i].vtValue);
+                properties.Add(arrProperties[i].strName,
+                               arrProperties[i].vtValue);
             }
-            return list;
+            return properties;
         }
 
         public int SendNavigationEvent(ref SNavigationEvent ev)
