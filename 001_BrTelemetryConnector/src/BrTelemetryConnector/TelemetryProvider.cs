@@ -71,23 +71,21 @@ namespace BrTelemetryConnector
                 switch (navigationEvent.ctNavigationType)
                 {
                     case ContextType.ctEwidencja:
-                        // Enum.Parse on the value's own ToString round-trips it to the member
-                        // name; numbers with no member come back as digits.
                         var arrWithTypeEwidencja = navigationEvent.arrContextItems
                                .Select(x => new ContextItem(
-                                   Enum.Parse(typeof(ContextType), x.contextType.ToString()).ToString(),
+                                   x.contextType.ToString(),
                                    x.name,
                                    x.id))
                                .ToList();
                         inputData.Context = new Collection<ContextItem>(arrWithTypeEwidencja);
                         break;
                     default:
-                        var arrContexitems = navigationEvent.arrContextItems
+                        var arrContextItems = navigationEvent.arrContextItems
                                 .Select(x => new ContextItem(
-                                    Enum.Parse(typeof(ContextType), x.contextType.ToString()).ToString(),
+                                    x.contextType.ToString(),
                                     x.name))
                                 .ToList();
-                        inputData.Context = new Collection<ContextItem>(arrContexitems);
+                        inputData.Context = new Collection<ContextItem>(arrContextItems);
                         break;
                 }
 
@@ -150,9 +148,9 @@ namespace BrTelemetryConnector
             try
             {
                 // A null arrNavigationEntities throws here, and the catch turns it into -1.
-                var arrNavigationEntities = serverRequestSent.arrNavigationEntities.ToList()
+                var arrNavigationEntities = serverRequestSent.arrNavigationEntities
                                                     .Select(x => new ContextItem(
-                                                        Enum.Parse(typeof(ContextType), x.contextType.ToString()).ToString(),
+                                                        x.contextType.ToString(),
                                                         x.name,
                                                         x.id))
                                                      .ToList();
