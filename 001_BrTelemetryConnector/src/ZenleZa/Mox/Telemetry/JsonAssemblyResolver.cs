@@ -32,7 +32,6 @@ namespace ZenleZa.Mox.Telemetry
 				// this handler and loop; attached again afterwards for the next request.
 				AppDomain.CurrentDomain.AssemblyResolve -= Resolve;
 
-				assemblyName = new System.Reflection.AssemblyName(e.Name);
 				assemblyName.Version = new Version(8, 0, 0, 0);
 
 				// An assembly already in the domain is reused, which avoids loading a second copy
