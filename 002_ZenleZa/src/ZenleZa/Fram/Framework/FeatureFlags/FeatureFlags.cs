@@ -11,9 +11,9 @@ namespace ZenleZa.Fram.Framework.FeatureFlags
         /// Gives the comment text that SaveFile writes above each flag. Flags with no case here get
         /// the placeholder text.
         /// </summary>
-        public static string ConfigDescription(this FeatureFlag endpoint)
+        public static string ConfigDescription(this FeatureFlag featureFlag)
         {
-            switch (endpoint)
+            switch (featureFlag)
             {
                 case FeatureFlag.ffKSeFSrodowiskoTestowe:
                     return "Środowisko testowe KSeF";
@@ -145,10 +145,9 @@ namespace ZenleZa.Fram.Framework.FeatureFlags
                             try
                             {
                                 var flag = ParseEnum<FeatureFlag>(entry[0], 2);
-                                var val = 0;
                                 // A value of 1 turns the flag on and any other integer turns it
                                 // off. Text that is not an integer leaves the flag unchanged.
-                                if (Int32.TryParse(entry[1], out val))
+                                if (Int32.TryParse(entry[1], out var val))
                                 {
                                     configs[flag] = (val == 1);
                                 }
