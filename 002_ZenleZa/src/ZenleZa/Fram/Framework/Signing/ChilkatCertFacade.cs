@@ -9,16 +9,16 @@ namespace ZenleZa.Fram.Framework.Signing
         public readonly string SerialNumber;
         private bool disposedValue;
 
-        public ChilkatCertFacade(Chilkat.Cert chilcatCertificate, X509Certificate2 windowsCertificate)
+        public ChilkatCertFacade(Chilkat.Cert chilkatCertificate, X509Certificate2 windowsCertificate)
         {
             IssuerName = windowsCertificate.IssuerName.Name;
             // X509Certificate2.SerialNumber is a hexadecimal string; it is kept here in decimal
             // form.
             SerialNumber = PodpisElektroniczny.ToDecimalString(windowsCertificate.SerialNumber);
-            ChilcatCertificate = chilcatCertificate ?? throw new ArgumentNullException(nameof(chilcatCertificate));
+            ChilkatCertificate = chilkatCertificate ?? throw new ArgumentNullException(nameof(chilkatCertificate));
         }
 
-        internal Chilkat.Cert ChilcatCertificate { get; private set; }
+        internal Chilkat.Cert ChilkatCertificate { get; private set; }
 
         /// <summary>
         /// Only the explicit Dispose path releases the Chilkat certificate; with disposing false
@@ -31,8 +31,8 @@ namespace ZenleZa.Fram.Framework.Signing
             {
                 if (disposing)
                 {
-                    if (ChilcatCertificate != null)
-                        ChilcatCertificate.Dispose();
+                    if (ChilkatCertificate != null)
+                        ChilkatCertificate.Dispose();
                 }
                 disposedValue = true;
             }
