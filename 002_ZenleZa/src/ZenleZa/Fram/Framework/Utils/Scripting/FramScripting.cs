@@ -60,16 +60,16 @@ namespace ZenleZa.Fram.Framework.Utils.Scripting
 
         public FramScriptingErrors CheckScript(string script, object context)
         {
-            FramScriptingErrors ScriptingErrors = new FramScriptingErrors();
+            FramScriptingErrors scriptingErrors = new FramScriptingErrors();
             // Passing null context compiles the script with no globals type, so a script that uses
             // context members reports errors here even if it would run with a context.
-            var CompilationErrors = CSharpScript.Create(script, ScriptOptions.Default.AddReferences(Assemblies.ToArray()).WithImports(Imports.ToArray()), globalsType: context?.GetType()).GetCompilation().GetDiagnostics();
+            var diagnostics = CSharpScript.Create(script, ScriptOptions.Default.AddReferences(Assemblies.ToArray()).WithImports(Imports.ToArray()), globalsType: context?.GetType()).GetCompilation().GetDiagnostics();
             // Each severity string ends every diagnostic with a newline and is empty when there
             // are none, so an empty Errors string means the script compiled.
-            ScriptingErrors.Errors = CompilationErrors.Where(d => d.Severity == Microsoft.CodeAnalysis.DiagnosticSeverity.Error).Aggregate("", (errors, current) => errors += (current + "\n"));
-            ScriptingErrors.Warnings = CompilationErrors.Where(d => d.Severity == Microsoft.CodeAnalysis.DiagnosticSeverity.Warning).Aggregate("", (errors, current) => errors += (current + "\n"));
-            ScriptingErrors.Infos = CompilationErrors.Where(d => d.Severity == Microsoft.CodeAnalysis.DiagnosticSeverity.Info).Aggregate("", (errors, current) => errors += (current + "\n"));
-            return ScriptingErrors;
+            scriptingErrors.Errors = diagnostics.Where(d => d.Severity == Microsoft.CodeAnalysis.DiagnosticSeverity.Error).Aggregate("", (errors, current) => errors += (current + "\n"));
+            scriptingErrors.Warnings = diagnostics.Where(d => d.Severity == Microsoft.CodeAnalysis.DiagnosticSeverity.Warning).Aggregate("", (errors, current) => errors += (current + "\n"));
+            scriptingErrors.Infos = diagnostics.Where(d => d.Severity == Microsoft.CodeAnalysis.DiagnosticSeverity.Info).Aggregate("", (errors, current) => errors += (current + "\n"));
+            return scriptingErrors;
         }
 
         #endregion Public Methods
